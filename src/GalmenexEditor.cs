@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace Lanvidex
+{
+	public class GalmenexEditor : Editor
+	{
+		public GalmenexEditor()
+		{
+
+		}
+	}
+}

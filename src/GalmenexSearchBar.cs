@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Lanvidex
+{
+	public class GalmenexSearchBar : SearchBar
+	{
+		public GalmenexSearchBar()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System.Net.Mail;
+
+namespace Lanvidex
+{
+    public interface IPhoneNumberService
+    {
+        string GetMyPhoneNumber();
+    }
+}
