@@ -47,12 +47,12 @@ namespace Lanvidex
 
                 var client = new HttpClient
                 {
-                    BaseAddress = new Uri("https://www.community-board.example/ws/get_board_member_details.php?id=" + id)
+                    BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/get_board_member_details.php?id=" + id)
                 };
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-                HttpResponseMessage response = await client.GetAsync("https://www.community-board.example/ws/get_board_member_details.php?id=" + id);
+                HttpResponseMessage response = await client.GetAsync(App.WebsiteHostUrl + "/ws/get_board_member_details.php?id=" + id);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -88,12 +88,12 @@ namespace Lanvidex
 
                 var client = new HttpClient
                 {
-                    BaseAddress = new Uri("https://www.community-board.example/ws/get_member_boards.php?id=" + Convert.ToString(id))
+                    BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/get_member_boards.php?id=" + Convert.ToString(id))
                 };
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-                HttpResponseMessage response = await client.GetAsync("https://www.community-board.example/ws/get_member_boards.php?id=" + Convert.ToString(id));
+                HttpResponseMessage response = await client.GetAsync(App.WebsiteHostUrl + "/ws/get_member_boards.php?id=" + Convert.ToString(id));
 
                 if (response.IsSuccessStatusCode)
                 {

@@ -63,10 +63,10 @@ namespace Lanvidex
                 loadingBoardMembers.IsVisible = true;
 
                 HttpClient _client = new HttpClient();
-                _client.BaseAddress = new Uri("https://www.board-portal.example/ws/populate_board_members.php?board=" + Convert.ToString(board_id));
+                _client.BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/populate_board_members.php?board=" + Convert.ToString(board_id));
                 _client.DefaultRequestHeaders.Accept.Clear();
                 _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                HttpResponseMessage response = await _client.GetAsync("https://www.board-portal.example/ws/populate_board_members.php?board=" + Convert.ToString(board_id));
+                HttpResponseMessage response = await _client.GetAsync(App.WebsiteHostUrl + "/ws/populate_board_members.php?board=" + Convert.ToString(board_id));
 
                 if (response.IsSuccessStatusCode)
                 {

@@ -66,10 +66,10 @@ namespace Lanvidex
                 loadingBoards.IsVisible = true;
 
                 HttpClient _client = new HttpClient();
-                _client.BaseAddress = new Uri("https://www.board-portal.example/ws/populate_boards.php");
+                _client.BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/populate_boards.php");
                 _client.DefaultRequestHeaders.Accept.Clear();
                 _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                HttpResponseMessage response = await _client.GetAsync("https://www.board-portal.example/ws/populate_boards.php");
+                HttpResponseMessage response = await _client.GetAsync(App.WebsiteHostUrl + "/ws/populate_boards.php");
 
                 if (response.IsSuccessStatusCode)
                 {

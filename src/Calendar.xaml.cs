@@ -204,10 +204,10 @@ namespace Lanvidex
                 loadingCalendar.IsBusy = true;
                 loadingCalendar.IsVisible = true;
                 var handler = new HttpClient();
-                handler.BaseAddress = new Uri("https://www.board-portal.example/ws/populate_calendar.php?day=" + selected_day + "&month=" + selected_month + "&hijri_day=" + hijri_day + "&hijri_month=" + hijri_month);
+                handler.BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/populate_calendar.php?day=" + selected_day + "&month=" + selected_month + "&hijri_day=" + hijri_day + "&hijri_month=" + hijri_month);
                 handler.DefaultRequestHeaders.Accept.Clear();
                 handler.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                HttpResponseMessage response = await handler.GetAsync("https://www.board-portal.example/ws/populate_calendar.php?day=" + selected_day + "&month=" + selected_month + "&hijri_day=" + hijri_day + "&hijri_month=" + hijri_month);
+                HttpResponseMessage response = await handler.GetAsync(App.WebsiteHostUrl + "/ws/populate_calendar.php?day=" + selected_day + "&month=" + selected_month + "&hijri_day=" + hijri_day + "&hijri_month=" + hijri_month);
 
                 if (response.IsSuccessStatusCode)
                 {

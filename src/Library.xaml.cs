@@ -77,11 +77,11 @@ namespace Lanvidex
             try
             {
                 HttpClient client = new HttpClient();
-                client.BaseAddress = new Uri("https://www.community-center.example/ws/populate_library.php");
+                client.BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/populate_library.php");
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-                HttpResponseMessage client_response = await client.GetAsync("https://www.community-center.example/ws/populate_library.php");
+                HttpResponseMessage client_response = await client.GetAsync(App.WebsiteHostUrl + "/ws/populate_library.php");
                 if (client_response.IsSuccessStatusCode)
                 {
                     ObservableCollection<LibraryData> libraries = new ObservableCollection<LibraryData>(JsonConvert.DeserializeObject<List<LibraryData>>(await client_response.Content.ReadAsStringAsync()));
@@ -105,10 +105,10 @@ namespace Lanvidex
                 loadingLibrary.IsBusy = true;
                 loadingLibrary.IsVisible = true;
                 HttpClient client = new HttpClient();
-                client.BaseAddress = new Uri("https://www.community-center.example/ws/populate_library.php");
+                client.BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/populate_library.php");
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                HttpResponseMessage client_response = await client.GetAsync("https://www.community-center.example/ws/populate_library.php");
+                HttpResponseMessage client_response = await client.GetAsync(App.WebsiteHostUrl + "/ws/populate_library.php");
                 if (client_response.IsSuccessStatusCode)
                 {
                     ObservableCollection<LibraryData> libraries = new ObservableCollection<LibraryData>(JsonConvert.DeserializeObject<List<LibraryData>>(await client_response.Content.ReadAsStringAsync()));
@@ -130,10 +130,10 @@ namespace Lanvidex
             try
             {
                 HttpClient client = new HttpClient();
-                client.BaseAddress = new Uri("https://www.community-center.example/ws/update_library_hit.php?id=" + Convert.ToString((e.ItemData as LibraryData).library_id));
+                client.BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/update_library_hit.php?id=" + Convert.ToString((e.ItemData as LibraryData).library_id));
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                HttpResponseMessage client_response = await client.GetAsync("https://www.community-center.example/ws/update_library_hit.php?id=" + Convert.ToString((e.ItemData as LibraryData).library_id));
+                HttpResponseMessage client_response = await client.GetAsync(App.WebsiteHostUrl + "/ws/update_library_hit.php?id=" + Convert.ToString((e.ItemData as LibraryData).library_id));
                 if (client_response.IsSuccessStatusCode)
                 {
                     var audUrl = "https://www.community-center.example/library/" + Convert.ToString((e.ItemData as LibraryData).library_category).ToLower() + "/" + Convert.ToString((e.ItemData as LibraryData).library_id) + ".mp3";

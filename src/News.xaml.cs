@@ -58,11 +58,11 @@ namespace Lanvidex
             try
             {
                 HttpClient client = new HttpClient();
-                client.BaseAddress = new Uri("https://www.community-center.example/ws/populate_news.php");
+                client.BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/populate_news.php");
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-                HttpResponseMessage client_response = await client.GetAsync("https://www.community-center.example/ws/populate_news.php");
+                HttpResponseMessage client_response = await client.GetAsync(App.WebsiteHostUrl + "/ws/populate_news.php");
                 if (client_response.IsSuccessStatusCode)
                 {
                     ObservableCollection<NewsArticles> repairs = new ObservableCollection<NewsArticles>(JsonConvert.DeserializeObject<List<NewsArticles>>(await client_response.Content.ReadAsStringAsync()));
@@ -87,10 +87,10 @@ namespace Lanvidex
                 loadingNews.IsBusy = true;
                 loadingNews.IsVisible = true;
                 HttpClient client = new HttpClient();
-                client.BaseAddress = new Uri("https://www.community-center.example/ws/populate_news.php");
+                client.BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/populate_news.php");
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                HttpResponseMessage client_response = await client.GetAsync("https://www.community-center.example/ws/populate_news.php");
+                HttpResponseMessage client_response = await client.GetAsync(App.WebsiteHostUrl + "/ws/populate_news.php");
                 if (client_response.IsSuccessStatusCode)
                 {
                     ObservableCollection<NewsArticles> repairs = new ObservableCollection<NewsArticles>(JsonConvert.DeserializeObject<List<NewsArticles>>(await client_response.Content.ReadAsStringAsync()));

@@ -59,12 +59,12 @@ namespace Lanvidex
 
             try
             {
-                var httpClient = new HttpClient() { BaseAddress = new Uri("https://www.services.example/ws/populate_services.php") };
+                var httpClient = new HttpClient() { BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/populate_services.php") };
 
                 httpClient.DefaultRequestHeaders.Accept.Clear();
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-                var response = await httpClient.GetAsync("https://www.services.example/ws/populate_services.php");
+                var response = await httpClient.GetAsync(App.WebsiteHostUrl + "/ws/populate_services.php");
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -91,12 +91,12 @@ namespace Lanvidex
                 this.loadingServices.IsBusy = true;
                 this.loadingServices.IsVisible = true;
 
-                var httpClient = new HttpClient() { BaseAddress = new Uri("https://www.services.example/ws/populate_services.php") };
+                var httpClient = new HttpClient() { BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/populate_services.php") };
 
                 httpClient.DefaultRequestHeaders.Accept.Clear();
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-                var response = await httpClient.GetAsync("https://www.services.example/ws/populate_services.php");
+                var response = await httpClient.GetAsync(App.WebsiteHostUrl + "/ws/populate_services.php");
 
                 if (response.IsSuccessStatusCode)
                 {

@@ -1,19 +1,13 @@
-using Lanvidex.Models;
-using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
-using Plugin.Compass;
 using Plugin.MediaManager;
-using Plugin.MediaManager.Abstractions.Enums;
 using Plugin.Share;
 using Plugin.Share.Abstractions;
-using Syncfusion.DataSource.Extensions;
 using Syncfusion.SfPullToRefresh.XForms;
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Auth;
 using Xamarin.Essentials;
 using Microsoft.AppCenter.Analytics;
 using Com.OneSignal;
@@ -66,10 +60,10 @@ namespace Lanvidex
                 };
                 GridServicesReligiousConsultation.Children.Add(busyIndicator, 0, 2);
                 HttpClient _client = new HttpClient();
-                _client.BaseAddress = new Uri("https://www.consultations.example/ws/save_new_religious_consultation.php?subject=" + Uri.EscapeDataString(txtServicesReligiousConsultationSubject.Text) + "&details=" + Uri.EscapeDataString(txtServicesReligiousConsultationDetails.Text) + "&user=" + App.getUserInfo("UserID"));
+                _client.BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/save_new_religious_consultation.php?subject=" + Uri.EscapeDataString(txtServicesReligiousConsultationSubject.Text) + "&details=" + Uri.EscapeDataString(txtServicesReligiousConsultationDetails.Text) + "&user=" + App.getUserInfo("UserID"));
                 _client.DefaultRequestHeaders.Accept.Clear();
                 _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                HttpResponseMessage response = await _client.GetAsync("https://www.consultations.example/ws/save_new_religious_consultation.php?subject=" + Uri.EscapeDataString(txtServicesReligiousConsultationSubject.Text) + "&details=" + Uri.EscapeDataString(txtServicesReligiousConsultationDetails.Text) + "&user=" + App.getUserInfo("UserID") + "");
+                HttpResponseMessage response = await _client.GetAsync(App.WebsiteHostUrl + "/ws/save_new_religious_consultation.php?subject=" + Uri.EscapeDataString(txtServicesReligiousConsultationSubject.Text) + "&details=" + Uri.EscapeDataString(txtServicesReligiousConsultationDetails.Text) + "&user=" + App.getUserInfo("UserID") + "");
                 if (response.IsSuccessStatusCode)
                 {
                     dynamic data = JsonConvert.DeserializeObject(await response.Content.ReadAsStringAsync());

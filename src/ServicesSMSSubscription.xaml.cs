@@ -8,7 +8,6 @@ using Xamarin.Essentials;
 using Syncfusion.SfPullToRefresh.XForms;
 using Syncfusion.SfBusyIndicator.XForms;
 using Plugin.MediaManager;
-using Plugin.MediaManager.Abstractions.Enums;
 using Plugin.MediaManager.Abstractions.EventArguments;
 using Syncfusion.XForms.PopupLayout;
 using Plugin.MediaManager.Abstractions.Implementations;
@@ -57,10 +56,10 @@ namespace Lanvidex
                 GridServicesSMSSubscription.Children.Add(busyIndicator, 0, 2);
 
                 HttpClient client = new HttpClient();
-                client.BaseAddress = new Uri($"https://www.consultation-center.example/ws/save_new_religious_consultation.php?subject={religiousSubject}&mobile={Uri.EscapeDataString(txtServicesSMSSubscriptionMobile.Text)}&user={App.getUserInfo("UserID")}");
+                client.BaseAddress = new Uri($"{App.WebsiteHostUrl}/ws/save_new_religious_consultation.php?subject={religiousSubject}&mobile={Uri.EscapeDataString(txtServicesSMSSubscriptionMobile.Text)}&user={App.getUserInfo("UserID")}");
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                HttpResponseMessage response = await client.GetAsync($"https://www.consultation-center.example/ws/save_new_religious_consultation.php?subject={religiousSubject}&mobile={Uri.EscapeDataString(txtServicesSMSSubscriptionMobile.Text)}&user={App.getUserInfo("UserID")}");
+                HttpResponseMessage response = await client.GetAsync($"{App.WebsiteHostUrl}/ws/save_new_religious_consultation.php?subject={religiousSubject}&mobile={Uri.EscapeDataString(txtServicesSMSSubscriptionMobile.Text)}&user={App.getUserInfo("UserID")}");
                 if (response.IsSuccessStatusCode)
                 {
                     var result = await response.Content.ReadAsStringAsync();

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using Xamarin.Auth;
 using Xamarin.Forms;
 
 namespace Lanvidex

@@ -40,7 +40,7 @@ namespace Lanvidex
                 LabelSiteArea.IsVisible = false;
                 LabelSiteDetails.IsVisible = false;
                 loadingSiteDetails.IsVisible = true;
-                var WebsiteHostUrl = "https://www.sites-portal.example/ws/get_site_details.php?id=" + site_id;
+                var WebsiteHostUrl = App.WebsiteHostUrl + "/ws/get_site_details.php?id=" + site_id;
                 var client = new HttpClient
                 {
                     BaseAddress = new Uri(WebsiteHostUrl)

@@ -46,7 +46,7 @@ namespace Lanvidex
         }
         public async void GetSites()
         {
-            string Url = "https://www.sites-directory.example/ws/populate_sites.php?category=" + site_category;
+            string Url = App.WebsiteHostUrl + "/ws/populate_sites.php?category=" + site_category;
             try
             {
                 ListViewSites.IsVisible = false;

@@ -1,0 +1,24 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts the web services on a free loopback port and new App() on the stand-in phone, as ./start does.
+public abstract class PhoneTest : IAsyncLifetime
+{
+    protected CentreWebServices WebServices;
+    protected Phone Phone;
+
+    public async Task InitializeAsync()
+    {
+        WebServices = await CentreWebServices.StartAsync("http://127.0.0.1:0");
+        Phone = new Phone(WebServices.Address);
+        Phone.Screen();
+    }
+
+    public Task DisposeAsync() => WebServices.StopAsync();
+
+    // Runs the commands and returns the screen after the last one.
+    protected string Do(params string[] commands) => commands.Select(Phone.Do).Last();
+}
