@@ -106,6 +106,8 @@ namespace Xamarin.Forms.Xaml
             if (value == null || type.IsInstanceOfType(value))
                 return value;
             var s = System.Convert.ToString(value, CultureInfo.InvariantCulture);
+            if (type == typeof(string))
+                return s;
             if (type.IsEnum)
                 return Enum.Parse(type, s);
             var implicitFromString = type.GetMethod("op_Implicit", new[] { typeof(string) });

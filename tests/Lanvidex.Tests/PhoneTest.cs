@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -20,5 +19,10 @@ public abstract class PhoneTest : IAsyncLifetime
     public Task DisposeAsync() => WebServices.StopAsync();
 
     // Runs the commands and returns the screen after the last one.
-    protected string Do(params string[] commands) => commands.Select(Phone.Do).Last();
+    protected string Do(params string[] commands)
+    {
+        string screen = null;
+        foreach (var command in commands) screen = Phone.Do(command);
+        return screen;
+    }
 }
