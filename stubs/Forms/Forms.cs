@@ -63,15 +63,12 @@ namespace Xamarin.Forms
     public class ResourceDictionary : Dictionary<string, object> { }
 
     public enum FlowDirection { MatchParent, LeftToRight, RightToLeft }
-    public enum TextAlignment { Start, Center, End }
+    public enum TextAlignment { Start, Center }
     public enum StackOrientation { Vertical, Horizontal }
 
     public struct Color
     {
-        readonly string name;
-        Color(string name) { this.name = name; }
-        public static readonly Color Black = new Color("Black"), White = new Color("White"), Blue = new Color("Blue"), Maroon = new Color("Maroon");
-        public override string ToString() => name;
+        public static readonly Color Black, White, Blue, Maroon;
     }
 
     public struct Point
@@ -209,12 +206,7 @@ namespace Xamarin.Forms
         internal void SendClicked() => Clicked?.Invoke(this, EventArgs.Empty);
     }
 
-    public class TextChangedEventArgs : EventArgs
-    {
-        public TextChangedEventArgs(string oldText, string newText) { OldTextValue = oldText; NewTextValue = newText; }
-        public string OldTextValue { get; }
-        public string NewTextValue { get; }
-    }
+    public class TextChangedEventArgs : EventArgs { }
 
     public class InputView : View
     {
@@ -228,7 +220,7 @@ namespace Xamarin.Forms
             {
                 var old = text;
                 text = value;
-                if (old != value) TextChanged?.Invoke(this, new TextChangedEventArgs(old, value));
+                if (old != value) TextChanged?.Invoke(this, new TextChangedEventArgs());
             }
         }
     }
@@ -237,11 +229,7 @@ namespace Xamarin.Forms
     public class Editor : InputView { }
     public class SearchBar : InputView { }
 
-    public class ToggledEventArgs : EventArgs
-    {
-        public ToggledEventArgs(bool value) { Value = value; }
-        public bool Value { get; }
-    }
+    public class ToggledEventArgs : EventArgs { }
 
     public class Switch : View
     {
@@ -254,7 +242,7 @@ namespace Xamarin.Forms
             {
                 if (toggled == value) return;
                 toggled = value;
-                Toggled?.Invoke(this, new ToggledEventArgs(value));
+                Toggled?.Invoke(this, new ToggledEventArgs());
             }
         }
     }

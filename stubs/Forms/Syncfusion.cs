@@ -67,7 +67,7 @@ namespace Syncfusion.ListView.XForms
 
 namespace Syncfusion.SfBusyIndicator.XForms
 {
-    public enum AnimationTypes { Ball, Gear, SingleCircle, ZoomingTarget }
+    public enum AnimationTypes { Gear, ZoomingTarget }
 
     public class SfBusyIndicator : View
     {
@@ -100,7 +100,7 @@ namespace Syncfusion.SfPullToRefresh.XForms
 
 namespace Syncfusion.XForms.PopupLayout
 {
-    public enum AnimationMode { Zoom, Fade, None }
+    public enum AnimationMode { Zoom }
 
     public class PopupView
     {

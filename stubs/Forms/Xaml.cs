@@ -9,7 +9,7 @@ using System.Xml.Linq;
 
 namespace Xamarin.Forms.Xaml
 {
-    public enum XamlCompilationOptions { Skip = 1, Compile = 2 }
+    public enum XamlCompilationOptions { Compile }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class XamlCompilationAttribute : Attribute
