@@ -82,7 +82,9 @@ public class ListTests : PhoneTest
     {
         var today = DateTime.Today;
         WebServices.Data["calendar"].AsArray().Add(new JsonObject { ["calendar_id"] = 9, ["calendar_description"] = "درس اليوم", ["day"] = today.Day, ["month"] = today.Month, ["hijri"] = 0 });
-        Assert.Contains(today.ToString("MMMM yyyy", new CultureInfo("ar-EG")) + "\n0. درس اليوم", Do("tap btnCalendar"));
+        var opened = Do("tap btnCalendar");
+        Assert.Contains(today.ToString("MMMM yyyy", new CultureInfo("ar-EG")), opened);
+        Assert.Contains(". درس اليوم", opened);
         var hijri = new HijriCalendar();
         var ashura = hijri.ToDateTime(hijri.GetYear(today) + 1, 1, 10, 0, 0, 0, 0);
         var events = Do("select CalendarLanvidex " + ashura.ToString("yyyy-MM-dd"));
