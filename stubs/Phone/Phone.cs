@@ -43,20 +43,14 @@ public class Phone
         string missing = null;
         ui.Run(() =>
         {
-            var target = Find(rest);
-            var last = rest.LastIndexOf(' ');
-            var name = last > 0 ? rest.Substring(0, last) : rest;
-            var arg = last > 0 ? rest.Substring(last + 1) : "";
-            if (target == null && words[0] != "back" && words[0] != "type")
-                target = Find(name);
+            var space = words[0] == "type" ? rest.IndexOf(' ') : rest.LastIndexOf(' ');
+            var name = space > 0 ? rest.Substring(0, space) : rest;
+            var arg = space > 0 ? rest.Substring(space + 1) : "";
+            var target = words[0] == "type" ? Find(name) : Find(rest) ?? Find(name);
             switch (words[0])
             {
                 case "back": Finger.Back(); return;
-                case "type":
-                    var input = Find(rest.Split(' ')[0]) as InputView;
-                    if (input == null) break;
-                    Finger.Type(input, rest.Contains(" ") ? rest.Substring(rest.IndexOf(' ') + 1) : "");
-                    return;
+                case "type" when target is InputView input: Finger.Type(input, arg); return;
                 case "tap" when target is SfListView list && int.TryParse(arg, out var item): Finger.Tap(list, item); return;
                 case "tap" when target is View view: Finger.Tap(view); return;
                 case "toggle" when target is Switch toggle: Finger.Toggle(toggle); return;
