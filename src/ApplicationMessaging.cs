@@ -7,14 +7,26 @@ namespace Lanvidex
     {
         public async void SendEmail(string status, string subject, string serviceName, string applicationNumber)
         {
-            HttpClient client = new HttpClient();
-            await client.GetAsync(App.WebsiteHostUrl + "/ws/send_email.php?status=" + Uri.EscapeDataString(status) + "&subject=" + Uri.EscapeDataString(subject) + "&service=" + Uri.EscapeDataString(serviceName) + "&number=" + Uri.EscapeDataString(applicationNumber));
+            try
+            {
+                HttpClient client = new HttpClient();
+                await client.GetAsync(App.WebsiteHostUrl + "/ws/send_email.php?status=" + Uri.EscapeDataString(status) + "&subject=" + Uri.EscapeDataString(subject) + "&service=" + Uri.EscapeDataString(serviceName) + "&number=" + Uri.EscapeDataString(applicationNumber));
+            }
+            catch
+            {
+            }
         }
 
         public async void SendSMS(string mobile, string message)
         {
-            HttpClient client = new HttpClient();
-            await client.GetAsync(App.WebsiteHostUrl + "/ws/send_sms.php?mobile=" + Uri.EscapeDataString(mobile) + "&message=" + Uri.EscapeDataString(message));
+            try
+            {
+                HttpClient client = new HttpClient();
+                await client.GetAsync(App.WebsiteHostUrl + "/ws/send_sms.php?mobile=" + Uri.EscapeDataString(mobile) + "&message=" + Uri.EscapeDataString(message));
+            }
+            catch
+            {
+            }
         }
     }
 }

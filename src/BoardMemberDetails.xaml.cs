@@ -53,6 +53,7 @@ namespace Lanvidex
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
                 HttpResponseMessage response = await client.GetAsync(App.WebsiteHostUrl + "/ws/get_board_member_details.php?id=" + id);
+                response.EnsureSuccessStatusCode();
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -74,6 +75,7 @@ namespace Lanvidex
             catch (Exception e)
             {
                 await DisplayAlert("Error", e.Message, "Try Again");
+                loadingBoardMemberDetails.IsVisible = false;
             }
             return true;
         }
@@ -94,6 +96,7 @@ namespace Lanvidex
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
                 HttpResponseMessage response = await client.GetAsync(App.WebsiteHostUrl + "/ws/get_member_boards.php?id=" + Convert.ToString(id));
+                response.EnsureSuccessStatusCode();
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -113,6 +116,9 @@ namespace Lanvidex
             {
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Home", (e.Message), "Ok");
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Home", ("Please check your internet connection!"), "Ok");
+                loadingBoardMemberDetailsBoards.IsVisible = false;
+                loadingBoardMemberDetailsBoards.IsBusy = false;
+                ListViewBoardMemberDetails.IsVisible = true;
                 return;
             }
             return;

@@ -67,6 +67,7 @@ namespace Lanvidex
                 _client.DefaultRequestHeaders.Accept.Clear();
                 _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await _client.GetAsync(App.WebsiteHostUrl + "/ws/populate_board_members.php?board=" + Convert.ToString(board_id));
+                response.EnsureSuccessStatusCode();
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -82,6 +83,9 @@ namespace Lanvidex
             {
                 await Application.Current.MainPage.DisplayAlert("Home", exception.Message, "Ok");
                 await Application.Current.MainPage.DisplayAlert("Home", "Please check your internet connection!", "Ok");
+                loadingBoardMembers.IsVisible = false;
+                loadingBoardMembers.IsBusy = false;
+                ListViewBoardMembers.IsVisible = true;
             }
         }
 

@@ -70,6 +70,7 @@ namespace Lanvidex
                 _client.DefaultRequestHeaders.Accept.Clear();
                 _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await _client.GetAsync(App.WebsiteHostUrl + "/ws/populate_boards.php");
+                response.EnsureSuccessStatusCode();
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -85,6 +86,9 @@ namespace Lanvidex
             {
                 await Application.Current.MainPage.DisplayAlert("Home", exception.Message, "Ok");
                 await Application.Current.MainPage.DisplayAlert("Home", "Please check your internet connection!", "Ok");
+                loadingBoards.IsVisible = false;
+                loadingBoards.IsBusy = false;
+                ListViewBoards.IsVisible = true;
             }
         }
 

@@ -208,6 +208,7 @@ namespace Lanvidex
                 handler.DefaultRequestHeaders.Accept.Clear();
                 handler.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await handler.GetAsync(App.WebsiteHostUrl + "/ws/populate_calendar.php?day=" + selected_day + "&month=" + selected_month + "&hijri_day=" + hijri_day + "&hijri_month=" + hijri_month);
+                response.EnsureSuccessStatusCode();
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -235,6 +236,8 @@ namespace Lanvidex
             {
                 await Application.Current.MainPage.DisplayAlert("Home", exception.Message, "Ok");
                 await Application.Current.MainPage.DisplayAlert("Home", "Please check your internet connection!", "Ok");
+                loadingCalendar.IsVisible = false;
+                loadingCalendar.IsBusy = false;
             }
         }
 

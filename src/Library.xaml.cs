@@ -64,7 +64,7 @@ namespace Lanvidex
             if (searchBar == null || searchBar.Text == null)
                 return true;
             var item = obj as LibraryData;
-            if (item.library_name.Contains(searchBar.Text.ToLower()) || item.library_name.Contains(searchBar.Text.ToLower()))
+            if (item.library_name.ToLower().Contains(searchBar.Text.ToLower()) || item.library_name.ToLower().Contains(searchBar.Text.ToLower()))
             {
                 return true;
             }
@@ -109,6 +109,7 @@ namespace Lanvidex
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage client_response = await client.GetAsync(App.WebsiteHostUrl + "/ws/populate_library.php");
+                client_response.EnsureSuccessStatusCode();
                 if (client_response.IsSuccessStatusCode)
                 {
                     ObservableCollection<LibraryData> libraries = new ObservableCollection<LibraryData>(JsonConvert.DeserializeObject<List<LibraryData>>(await client_response.Content.ReadAsStringAsync()));
@@ -122,6 +123,9 @@ namespace Lanvidex
             {
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Home", ex.Message, "Ok");
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Home", "Please check your internet connection!", "Ok");
+                loadingLibrary.IsVisible = false;
+                loadingLibrary.IsBusy = false;
+                ListViewLibrary.IsVisible = true;
                 return;
             }
         }

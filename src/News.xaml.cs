@@ -91,6 +91,7 @@ namespace Lanvidex
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage client_response = await client.GetAsync(App.WebsiteHostUrl + "/ws/populate_news.php");
+                client_response.EnsureSuccessStatusCode();
                 if (client_response.IsSuccessStatusCode)
                 {
                     ObservableCollection<NewsArticles> repairs = new ObservableCollection<NewsArticles>(JsonConvert.DeserializeObject<List<NewsArticles>>(await client_response.Content.ReadAsStringAsync()));
@@ -104,6 +105,9 @@ namespace Lanvidex
             {
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Home", ex.Message, "Ok");
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Home", "Please check your internet connection!", "Ok");
+                loadingNews.IsVisible = false;
+                loadingNews.IsBusy = false;
+                ListViewNews.IsVisible = true;
                 return;
             }
         }

@@ -45,6 +45,7 @@ namespace Lanvidex
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
                 HttpResponseMessage response = await client.GetAsync(App.WebsiteHostUrl + "/ws/get_news_details.php?id=" + id);
+                response.EnsureSuccessStatusCode();
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -66,6 +67,7 @@ namespace Lanvidex
             {
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Home", (e.Message), "Ok");
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Home", ("Please check your internet connection!"), "Ok");
+                loadingNewsArticle.IsVisible = false;
             }
         }
     }

@@ -97,6 +97,7 @@ namespace Lanvidex
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
                 var response = await httpClient.GetAsync(App.WebsiteHostUrl + "/ws/populate_services.php");
+                response.EnsureSuccessStatusCode();
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -115,6 +116,9 @@ namespace Lanvidex
             {
                 await Application.Current.MainPage.DisplayAlert("Home", ex.Message, "Ok");
                 await Application.Current.MainPage.DisplayAlert("Home", "Please check your internet connection!", "Ok");
+                this.loadingServices.IsVisible = false;
+                this.loadingServices.IsBusy = false;
+                this.ListViewServices.IsVisible = true;
             }
         }
 

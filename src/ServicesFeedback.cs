@@ -49,6 +49,7 @@ namespace Lanvidex
                 _client.DefaultRequestHeaders.Accept.Clear();
                 _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await _client.GetAsync(App.WebsiteHostUrl + "/ws/save_new_feedback.php?subject=" + Uri.EscapeDataString(txtServicesFeedbackSubject.Text) + "&details=" + Uri.EscapeDataString(txtServicesFeedbackDetails.Text) + "&user=" + App.getUserInfo("UserID"));
+                response.EnsureSuccessStatusCode();
                 if (response.IsSuccessStatusCode)
                 {
                     await Navigation.PopToRootAsync();

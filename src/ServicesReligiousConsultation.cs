@@ -64,6 +64,7 @@ namespace Lanvidex
                 _client.DefaultRequestHeaders.Accept.Clear();
                 _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await _client.GetAsync(App.WebsiteHostUrl + "/ws/save_new_religious_consultation.php?subject=" + Uri.EscapeDataString(txtServicesReligiousConsultationSubject.Text) + "&details=" + Uri.EscapeDataString(txtServicesReligiousConsultationDetails.Text) + "&user=" + App.getUserInfo("UserID") + "");
+                response.EnsureSuccessStatusCode();
                 if (response.IsSuccessStatusCode)
                 {
                     dynamic data = JsonConvert.DeserializeObject(await response.Content.ReadAsStringAsync());

@@ -60,6 +60,7 @@ namespace Lanvidex
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await client.GetAsync($"{App.WebsiteHostUrl}/ws/save_new_religious_consultation.php?subject={religiousSubject}&mobile={Uri.EscapeDataString(txtServicesSMSSubscriptionMobile.Text)}&user={App.getUserInfo("UserID")}");
+                response.EnsureSuccessStatusCode();
                 if (response.IsSuccessStatusCode)
                 {
                     var result = await response.Content.ReadAsStringAsync();

@@ -80,12 +80,18 @@ namespace Lanvidex
 
         void Handle_Toggled(object sender, Xamarin.Forms.ToggledEventArgs e)
         {
+            if (!e.Value)
+            {
+                OneSignal.Current.SetSubscription(false);
+                return;
+            }
             OneSignal.Current.StartInit("ONESIGNAL_APP_ID")
                      .Settings(new Dictionary<string, bool>() {
                           { IOSSettings.kOSSettingsKeyAutoPrompt, false },
                           { IOSSettings.kOSSettingsKeyInAppLaunchURL, true }
                      })
                      .EndInit();
+            OneSignal.Current.SetSubscription(true);
         }
     }
 }

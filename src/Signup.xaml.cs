@@ -49,6 +49,7 @@ namespace Lanvidex
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await client.GetAsync($"{App.WebsiteHostUrl}/ws/save_new_user.php?first_name={Uri.EscapeDataString(txtSignupFirstName.Text)}&mobile={Uri.EscapeDataString(txtSignupMobile.Text)}");
+                response.EnsureSuccessStatusCode();
                 if (response.IsSuccessStatusCode)
                 {
                     dynamic data = JsonConvert.DeserializeObject(await response.Content.ReadAsStringAsync());

@@ -48,6 +48,7 @@ namespace Lanvidex
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 var response = await client.GetAsync(WebsiteHostUrl);
+                response.EnsureSuccessStatusCode();
                 if (response.IsSuccessStatusCode)
                 {
                     var responseBody = await response.Content.ReadAsStringAsync();
@@ -83,6 +84,7 @@ namespace Lanvidex
             catch (Exception ex)
             {
                 await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "Try Again");
+                loadingSiteDetails.IsVisible = false;
             }
         }
         void LabelSiteArea_Tapped(System.Object sender, System.EventArgs e)

@@ -57,6 +57,7 @@ namespace Lanvidex
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 var response = await client.GetAsync(Url);
+                response.EnsureSuccessStatusCode();
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -71,6 +72,9 @@ namespace Lanvidex
             {
                 await Application.Current.MainPage.DisplayAlert("Home", ex.Message, "Ok");
                 await Application.Current.MainPage.DisplayAlert("Home", "Please check your internet connection!", "Ok");
+                loadingSites.IsVisible = false;
+                loadingSites.IsBusy = false;
+                ListViewSites.IsVisible = true;
             }
         }
 

@@ -67,6 +67,12 @@ namespace Com.OneSignal
             pushToken = pushToken ?? Guid.NewGuid().ToString("N");
             Log.Say("» push register " + appId + " player " + playerId);
         }
+
+        public void SetSubscription(bool enable)
+        {
+            pushToken = enable ? pushToken ?? Guid.NewGuid().ToString("N") : null;
+            Log.Say("» push subscription " + (enable ? "on" : "off"));
+        }
     }
 }
 

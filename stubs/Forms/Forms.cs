@@ -229,7 +229,11 @@ namespace Xamarin.Forms
     public class Editor : InputView { }
     public class SearchBar : InputView { }
 
-    public class ToggledEventArgs : EventArgs { }
+    public class ToggledEventArgs : EventArgs
+    {
+        public ToggledEventArgs(bool value) => Value = value;
+        public bool Value { get; }
+    }
 
     public class Switch : View
     {
@@ -242,7 +246,7 @@ namespace Xamarin.Forms
             {
                 if (toggled == value) return;
                 toggled = value;
-                Toggled?.Invoke(this, new ToggledEventArgs());
+                Toggled?.Invoke(this, new ToggledEventArgs(value));
             }
         }
     }

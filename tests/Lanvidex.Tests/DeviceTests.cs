@@ -18,11 +18,13 @@ public class DeviceTests : PhoneTest
     }
 
     [Fact]
-    public void SettingsRegisterForPushShowThePlayerIdSwitchSegmentsAndShowAbout()
+    public void SettingsRegisterForPushShowThePlayerIdUnsubscribeSwitchSegmentsAndShowAbout()
     {
         Assert.Contains("SwitchPushNotifications: off\n[حول التطبيق]", Do("tap btnSettings"));
         var registered = Do("toggle SwitchPushNotifications").Split('\n').Single(l => l.StartsWith("» push register ONESIGNAL_APP_ID player "));
         Assert.Contains("SwitchPushNotifications: on\n" + registered.Split(' ').Last(), Do("back", "tap btnSettings"));
+        Assert.Contains("» push subscription off", Do("toggle SwitchPushNotifications"));
+        Assert.Contains("SwitchPushNotifications: off", Do("back", "tap btnSettings"));
         Assert.DoesNotContain("SwitchPushNotifications", Do("select SegmentSettings 1"));
         Assert.Contains("SwitchPushNotifications", Do("select SegmentSettings 0"));
         Assert.Contains("-- حول التطبيق --\nLanvidex\n1.0.0", Do("tap btnAboutApp"));

@@ -45,11 +45,13 @@ public class ListTests : PhoneTest
     [Fact]
     public void LibraryFiltersCountsHitsAndPlays()
     {
+        WebServices.Data["library"][2]["library_name"] = "Dua Kumayl";
         Do("tap btnLibrary");
         var filtered = Do("type SearchBarLibrary يس");
         Assert.Contains("0. سورة يس | 85", filtered);
         Assert.DoesNotContain("1.", filtered);
-        Assert.Contains("2. محاضرة أخلاقية | 40", Do("type SearchBarLibrary"));
+        Assert.Contains("0. Dua Kumayl | 40", Do("type SearchBarLibrary dUA"));
+        Assert.Contains("2. Dua Kumayl | 40", Do("type SearchBarLibrary"));
         Assert.Contains("» play https://www.community-center.example/library/quran/2.mp3", Do("tap ListViewLibrary 1"));
         Assert.Contains("1. سورة يس | 86", Do("pull PullToRefreshLibrary"));
     }
@@ -69,6 +71,7 @@ public class ListTests : PhoneTest
     [Fact]
     public void MyAccountListsUserOnesApplicationsNewestFirst()
     {
+        Xamarin.Forms.Application.Current.Properties["UserID"] = "1";
         var list = Do("tap btnMyAccount");
         Assert.Contains("0. 1003 | الملاحظات والاقتراحات | مواقف السيارات | جديد | الجمعة 20 سبتمبر 2024\n1. 1002", list);
         Assert.Contains("2. 1001", list);
@@ -97,6 +100,28 @@ public class ListTests : PhoneTest
     public async Task ListPageWithoutTheWebServicesShowsTheAlerts()
     {
         await WebServices.StopAsync();
-        Assert.Contains("! Home: Please check your internet connection!", Do("tap btnNews"));
+        var news = Do("tap btnNews");
+        Assert.Contains("! Home: Please check your internet connection!", news);
+        Assert.DoesNotContain("…", news);
+    }
+
+    [Theory]
+    [InlineData("boards", "tap btnBoards")]
+    [InlineData("memberships", "tap btnBoards", "tap ListViewBoards 1")]
+    [InlineData("board_members", "tap btnBoards", "tap ListViewBoards 1", "tap ListViewBoardMembers 0")]
+    [InlineData("sites", "tap btnMosques")]
+    [InlineData("sites", "tap btnMosques", "tap ListViewSites 1")]
+    [InlineData("news", "tap btnNews")]
+    [InlineData("news", "tap btnNews", "tap ListViewNews 0")]
+    [InlineData("library", "tap btnLibrary")]
+    [InlineData("services", "tap btnServices")]
+    [InlineData("applications", "tap btnMyAccount")]
+    [InlineData("calendar", "tap btnCalendar")]
+    public void PageWhoseWebServiceAnswersAnErrorSaysSoAndStopsLoading(string table, params string[] taps)
+    {
+        Do(taps[..^1]);
+        var screen = Failing(table, taps[^1]);
+        Assert.Contains(": Response status code does not indicate success: 500 (Internal Server Error).", screen);
+        Assert.DoesNotContain("…", screen);
     }
 }

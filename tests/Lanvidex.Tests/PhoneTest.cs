@@ -25,4 +25,14 @@ public abstract class PhoneTest : IAsyncLifetime
         foreach (var command in commands) screen = Phone.Do(command);
         return screen;
     }
+
+    // Runs the commands while the web services lack the table, so its routes answer 500, and returns the screen.
+    protected string Failing(string table, params string[] commands)
+    {
+        var rows = WebServices.Data[table];
+        WebServices.Data.Remove(table);
+        var screen = Do(commands);
+        WebServices.Data[table] = rows;
+        return screen;
+    }
 }
