@@ -34,11 +34,11 @@ namespace Lanvidex
         {
             base.OnAppearing();
 
-            await GeMemberDetails();
+            await GetMemberDetails();
             GetMemberBoards();
         }
 
-        private async Task<bool> GeMemberDetails()
+        private async Task<bool> GetMemberDetails()
         {
             try
             {

@@ -203,20 +203,20 @@ namespace Lanvidex
                 ListViewCalendar.IsVisible = false;
                 loadingCalendar.IsBusy = true;
                 loadingCalendar.IsVisible = true;
-                var handler = new HttpClient();
-                handler.BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/populate_calendar.php?day=" + selected_day + "&month=" + selected_month + "&hijri_day=" + hijri_day + "&hijri_month=" + hijri_month);
-                handler.DefaultRequestHeaders.Accept.Clear();
-                handler.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                HttpResponseMessage response = await handler.GetAsync(App.WebsiteHostUrl + "/ws/populate_calendar.php?day=" + selected_day + "&month=" + selected_month + "&hijri_day=" + hijri_day + "&hijri_month=" + hijri_month);
+                var client = new HttpClient();
+                client.BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/populate_calendar.php?day=" + selected_day + "&month=" + selected_month + "&hijri_day=" + hijri_day + "&hijri_month=" + hijri_month);
+                client.DefaultRequestHeaders.Accept.Clear();
+                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                HttpResponseMessage response = await client.GetAsync(App.WebsiteHostUrl + "/ws/populate_calendar.php?day=" + selected_day + "&month=" + selected_month + "&hijri_day=" + hijri_day + "&hijri_month=" + hijri_month);
                 response.EnsureSuccessStatusCode();
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var check_jsonResult = await response.Content.ReadAsStringAsync();
+                    var jsonResult = await response.Content.ReadAsStringAsync();
 
-                    if (Convert.ToString(check_jsonResult) != "false")
+                    if (Convert.ToString(jsonResult) != "false")
                     {
-                        ObservableCollection<CalendarData> item_collection = new ObservableCollection<CalendarData>(JsonConvert.DeserializeObject<List<CalendarData>>(check_jsonResult));
+                        ObservableCollection<CalendarData> item_collection = new ObservableCollection<CalendarData>(JsonConvert.DeserializeObject<List<CalendarData>>(jsonResult));
                         ListViewCalendar.ItemsSource = item_collection;
 
                         loadingCalendar.IsVisible = false;

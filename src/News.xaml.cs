@@ -65,8 +65,8 @@ namespace Lanvidex
                 HttpResponseMessage client_response = await client.GetAsync(App.WebsiteHostUrl + "/ws/populate_news.php");
                 if (client_response.IsSuccessStatusCode)
                 {
-                    ObservableCollection<NewsArticles> repairs = new ObservableCollection<NewsArticles>(JsonConvert.DeserializeObject<List<NewsArticles>>(await client_response.Content.ReadAsStringAsync()));
-                    ListViewNews.ItemsSource = repairs;
+                    ObservableCollection<NewsArticles> articles = new ObservableCollection<NewsArticles>(JsonConvert.DeserializeObject<List<NewsArticles>>(await client_response.Content.ReadAsStringAsync()));
+                    ListViewNews.ItemsSource = articles;
                 }
             }
             catch
@@ -94,8 +94,8 @@ namespace Lanvidex
                 client_response.EnsureSuccessStatusCode();
                 if (client_response.IsSuccessStatusCode)
                 {
-                    ObservableCollection<NewsArticles> repairs = new ObservableCollection<NewsArticles>(JsonConvert.DeserializeObject<List<NewsArticles>>(await client_response.Content.ReadAsStringAsync()));
-                    ListViewNews.ItemsSource = repairs;
+                    ObservableCollection<NewsArticles> articles = new ObservableCollection<NewsArticles>(JsonConvert.DeserializeObject<List<NewsArticles>>(await client_response.Content.ReadAsStringAsync()));
+                    ListViewNews.ItemsSource = articles;
                     loadingNews.IsVisible = false;
                     loadingNews.IsBusy = false;
                     ListViewNews.IsVisible = true;

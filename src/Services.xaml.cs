@@ -46,8 +46,8 @@ namespace Lanvidex
         {
             if (this.searchBar == null || this.searchBar.Text == null)
                 return true;
-            var user = obj as ServicesData;
-            if (user.service_name.ToLower().Contains(this.searchBar.Text.ToLower()) || (user.service_name.ToLower().Contains(this.searchBar.Text.ToLower())))
+            var service = obj as ServicesData;
+            if (service.service_name.ToLower().Contains(this.searchBar.Text.ToLower()) || (service.service_name.ToLower().Contains(this.searchBar.Text.ToLower())))
                 return true;
             else
                 return false;
@@ -70,9 +70,9 @@ namespace Lanvidex
                 {
                     var data = await response.Content.ReadAsStringAsync();
 
-                    var posts = new ObservableCollection<ServicesData>(JsonConvert.DeserializeObject<System.Collections.Generic.List<ServicesData>>(data));
+                    var services = new ObservableCollection<ServicesData>(JsonConvert.DeserializeObject<System.Collections.Generic.List<ServicesData>>(data));
 
-                    this.ListViewServices.ItemsSource = posts;
+                    this.ListViewServices.ItemsSource = services;
                 }
             }
             catch
@@ -103,9 +103,9 @@ namespace Lanvidex
                 {
                     var data = await response.Content.ReadAsStringAsync();
 
-                    var posts = new ObservableCollection<ServicesData>(JsonConvert.DeserializeObject<System.Collections.Generic.List<ServicesData>>(data));
+                    var services = new ObservableCollection<ServicesData>(JsonConvert.DeserializeObject<System.Collections.Generic.List<ServicesData>>(data));
 
-                    this.ListViewServices.ItemsSource = posts;
+                    this.ListViewServices.ItemsSource = services;
 
                     this.loadingServices.IsVisible = false;
                     this.loadingServices.IsBusy = false;

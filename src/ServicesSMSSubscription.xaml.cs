@@ -44,7 +44,7 @@ namespace Lanvidex
             try
             {
                 btnSaveNewServicesSMSSubscription.IsVisible = false;
-                string religiousSubject = "الاشتراك في الرسائل النصية";
+                string subject = "الاشتراك في الرسائل النصية";
 
                 busyIndicator = new SfBusyIndicator();
                 busyIndicator.AnimationType = AnimationTypes.ZoomingTarget;
@@ -56,10 +56,10 @@ namespace Lanvidex
                 GridServicesSMSSubscription.Children.Add(busyIndicator, 0, 2);
 
                 HttpClient client = new HttpClient();
-                client.BaseAddress = new Uri($"{App.WebsiteHostUrl}/ws/save_new_religious_consultation.php?subject={religiousSubject}&mobile={Uri.EscapeDataString(txtServicesSMSSubscriptionMobile.Text)}&user={App.getUserInfo("UserID")}");
+                client.BaseAddress = new Uri($"{App.WebsiteHostUrl}/ws/save_new_religious_consultation.php?subject={subject}&mobile={Uri.EscapeDataString(txtServicesSMSSubscriptionMobile.Text)}&user={App.getUserInfo("UserID")}");
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                HttpResponseMessage response = await client.GetAsync($"{App.WebsiteHostUrl}/ws/save_new_religious_consultation.php?subject={religiousSubject}&mobile={Uri.EscapeDataString(txtServicesSMSSubscriptionMobile.Text)}&user={App.getUserInfo("UserID")}");
+                HttpResponseMessage response = await client.GetAsync($"{App.WebsiteHostUrl}/ws/save_new_religious_consultation.php?subject={subject}&mobile={Uri.EscapeDataString(txtServicesSMSSubscriptionMobile.Text)}&user={App.getUserInfo("UserID")}");
                 response.EnsureSuccessStatusCode();
                 if (response.IsSuccessStatusCode)
                 {

@@ -18,7 +18,7 @@ namespace Lanvidex
         public static string site_name, site_details;
 
         public static double site_latitude, site_longitude;
-        private object storydata;
+        private object site_data;
 
         public SiteDetails(int id, string name)
         {

@@ -17,7 +17,7 @@ namespace Lanvidex
         string site_name;
         string site_area;
         string site_details;
-        dynamic storydata;
+        dynamic site_data;
         double site_latitude;
         double site_longitude;
         public SiteInfo(int id, SfTabView tabView)
@@ -40,40 +40,40 @@ namespace Lanvidex
                 LabelSiteArea.IsVisible = false;
                 LabelSiteDetails.IsVisible = false;
                 loadingSiteDetails.IsVisible = true;
-                var WebsiteHostUrl = App.WebsiteHostUrl + "/ws/get_site_details.php?id=" + site_id;
+                var url = App.WebsiteHostUrl + "/ws/get_site_details.php?id=" + site_id;
                 var client = new HttpClient
                 {
-                    BaseAddress = new Uri(WebsiteHostUrl)
+                    BaseAddress = new Uri(url)
                 };
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                var response = await client.GetAsync(WebsiteHostUrl);
+                var response = await client.GetAsync(url);
                 response.EnsureSuccessStatusCode();
                 if (response.IsSuccessStatusCode)
                 {
                     var responseBody = await response.Content.ReadAsStringAsync();
-                    storydata = JsonConvert.DeserializeObject(responseBody);
-                    if (Convert.ToBoolean((int)storydata[0].is_project))
+                    site_data = JsonConvert.DeserializeObject(responseBody);
+                    if (Convert.ToBoolean((int)site_data[0].is_project))
                     {
                         var cultureinfo = new CultureInfo("ar-AE");
-                        string data = "الافتتاح : " + ((DateTime)storydata[0].opening_date).ToString("ddd d MMMM yyyy", cultureinfo);
+                        string data = "الافتتاح : " + ((DateTime)site_data[0].opening_date).ToString("ddd d MMMM yyyy", cultureinfo);
 
                         LabelSiteOpeningDate.Text = data;
                         LabelSiteOpeningDate.IsVisible = true;
                     }
-                    ImageSiteDetails.Source = ImageSource.FromUri(new Uri("https://www.sites-portal.example/gallery/sites/" + storydata[0].site_id + ".png"));
-                    site_name = Convert.ToString(storydata[0].site_name);
-                    site_area = Convert.ToString(storydata[0].site_area);
-                    site_details = Convert.ToString(storydata[0].site_details);
-                    site_latitude = Convert.ToDouble(storydata[0].site_latitude);
-                    site_longitude = Convert.ToDouble(storydata[0].site_longitude);
+                    ImageSiteDetails.Source = ImageSource.FromUri(new Uri("https://www.sites-portal.example/gallery/sites/" + site_data[0].site_id + ".png"));
+                    site_name = Convert.ToString(site_data[0].site_name);
+                    site_area = Convert.ToString(site_data[0].site_area);
+                    site_details = Convert.ToString(site_data[0].site_details);
+                    site_latitude = Convert.ToDouble(site_data[0].site_latitude);
+                    site_longitude = Convert.ToDouble(site_data[0].site_longitude);
                     SiteDetails.site_name = site_name;
                     SiteDetails.site_details = site_details;
                     SiteDetails.site_latitude = site_latitude;
                     SiteDetails.site_longitude = site_longitude;
-                    LabelSiteName.Text = storydata[0].site_name;
-                    LabelSiteArea.Text = storydata[0].site_area;
-                    LabelSiteDetails.Text = storydata[0].site_details;
+                    LabelSiteName.Text = site_data[0].site_name;
+                    LabelSiteArea.Text = site_data[0].site_area;
+                    LabelSiteDetails.Text = site_data[0].site_details;
                 }
                 loadingSiteDetails.IsVisible = false;
                 ImageSiteDetails.IsVisible = true;

@@ -10,11 +10,11 @@ namespace Lanvidex
         {
             InitializeComponent();
             MapSiteLocationLayer.GeoCoordinates = new Point(latitude, longitude);
-            MapMarker markers1 = new MapMarker();
-            markers1.Latitude = Convert.ToString(latitude);
-            markers1.Longitude = Convert.ToString(longitude);
-            markers1.Label = "Dubai";
-            MapSiteLocationLayer.Markers.Add(markers1);
+            MapMarker marker = new MapMarker();
+            marker.Latitude = Convert.ToString(latitude);
+            marker.Longitude = Convert.ToString(longitude);
+            marker.Label = "Dubai";
+            MapSiteLocationLayer.Markers.Add(marker);
         }
     }
 }
