@@ -100,12 +100,10 @@ namespace Lanvidex
 
                 if (response.IsSuccessStatusCode)
                 {
-                    IList<BoardDetails> _getMemberBoards = null;
-
                     var jsonResult = await response.Content.ReadAsStringAsync();
 
-                    _getMemberBoards = new ObservableCollection<BoardDetails>(JsonConvert.DeserializeObject<List<BoardDetails>>(jsonResult));
-                    ListViewBoardMemberDetails.ItemsSource = _getMemberBoards;
+                    IList<BoardDetails> memberBoards = new ObservableCollection<BoardDetails>(JsonConvert.DeserializeObject<List<BoardDetails>>(jsonResult));
+                    ListViewBoardMemberDetails.ItemsSource = memberBoards;
 
                     loadingBoardMemberDetailsBoards.IsVisible = false;
                     loadingBoardMemberDetailsBoards.IsBusy = false;

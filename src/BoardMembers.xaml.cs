@@ -28,7 +28,7 @@ namespace Lanvidex
             {
                 get
                 {
-                    return string.Format("https://www.board-portal.example/gallery/board_members/{0}.png", Convert.ToString(board_member_id));
+                    return string.Format("https://www.board-portal.example/gallery/board_members/{0}.png", board_member_id);
                 }
             }
         }

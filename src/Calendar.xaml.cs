@@ -214,7 +214,7 @@ namespace Lanvidex
                 {
                     var jsonResult = await response.Content.ReadAsStringAsync();
 
-                    if (Convert.ToString(jsonResult) != "false")
+                    if (jsonResult != "false")
                     {
                         ObservableCollection<CalendarData> item_collection = new ObservableCollection<CalendarData>(JsonConvert.DeserializeObject<List<CalendarData>>(jsonResult));
                         ListViewCalendar.ItemsSource = item_collection;

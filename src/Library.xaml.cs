@@ -140,7 +140,7 @@ namespace Lanvidex
                 HttpResponseMessage client_response = await client.GetAsync(App.WebsiteHostUrl + "/ws/update_library_hit.php?id=" + Convert.ToString((e.ItemData as LibraryData).library_id));
                 if (client_response.IsSuccessStatusCode)
                 {
-                    var audUrl = "https://www.community-center.example/library/" + Convert.ToString((e.ItemData as LibraryData).library_category).ToLower() + "/" + Convert.ToString((e.ItemData as LibraryData).library_id) + ".mp3";
+                    var audUrl = "https://www.community-center.example/library/" + (e.ItemData as LibraryData).library_category.ToLower() + "/" + Convert.ToString((e.ItemData as LibraryData).library_id) + ".mp3";
                     await CrossMediaManager.Current.Play(new MediaFile(audUrl));
                 }
             }

@@ -128,12 +128,10 @@ namespace Lanvidex
         {
             try
             {
-                var navigation = Application.Current.MainPage.Navigation;
-
                 var page = (Page)Activator.CreateInstance(
-                    Type.GetType("Lanvidex." + Convert.ToString((e.ItemData as ServicesData).service_code)));
+                    Type.GetType("Lanvidex." + (e.ItemData as ServicesData).service_code));
 
-                navigation.PushAsync(page);
+                Application.Current.MainPage.Navigation.PushAsync(page);
             }
             catch (Exception ex)
             {

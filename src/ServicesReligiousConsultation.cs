@@ -63,18 +63,17 @@ namespace Lanvidex
                 _client.BaseAddress = new Uri(App.WebsiteHostUrl + "/ws/save_new_religious_consultation.php?subject=" + Uri.EscapeDataString(txtServicesReligiousConsultationSubject.Text) + "&details=" + Uri.EscapeDataString(txtServicesReligiousConsultationDetails.Text) + "&user=" + App.getUserInfo("UserID"));
                 _client.DefaultRequestHeaders.Accept.Clear();
                 _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                HttpResponseMessage response = await _client.GetAsync(App.WebsiteHostUrl + "/ws/save_new_religious_consultation.php?subject=" + Uri.EscapeDataString(txtServicesReligiousConsultationSubject.Text) + "&details=" + Uri.EscapeDataString(txtServicesReligiousConsultationDetails.Text) + "&user=" + App.getUserInfo("UserID") + "");
+                HttpResponseMessage response = await _client.GetAsync(App.WebsiteHostUrl + "/ws/save_new_religious_consultation.php?subject=" + Uri.EscapeDataString(txtServicesReligiousConsultationSubject.Text) + "&details=" + Uri.EscapeDataString(txtServicesReligiousConsultationDetails.Text) + "&user=" + App.getUserInfo("UserID"));
                 response.EnsureSuccessStatusCode();
                 if (response.IsSuccessStatusCode)
                 {
                     dynamic data = JsonConvert.DeserializeObject(await response.Content.ReadAsStringAsync());
 
                     AppMessaging.SendEmail(Convert.ToString(data[0].application_status_name), txtServicesReligiousConsultationSubject.Text, Convert.ToString(data[0].service_name), Convert.ToString(data[0].application_number));
-                    string msg = "";
-                    msg = "السلام عليكم " + App.getUserInfo("UserFirstName") + ". ";
+                    string msg = "السلام عليكم " + App.getUserInfo("UserFirstName") + ". ";
                     msg = msg + "تم استلام طلبكم. نوع الطلب: " + Convert.ToString(data[0].service_name) + ". ";
                     msg = msg + "رقم الطلب: " + Convert.ToString(data[0].application_number) + " ";
-                    msg = msg + "الحالة: " + Convert.ToString(data[0].application_status_name) + "";
+                    msg = msg + "الحالة: " + Convert.ToString(data[0].application_status_name);
                     AppMessaging.SendSMS("", msg);
 
                     await Navigation.PopToRootAsync();

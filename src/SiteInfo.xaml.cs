@@ -56,9 +56,7 @@ namespace Lanvidex
                     if (Convert.ToBoolean((int)site_data[0].is_project))
                     {
                         var cultureinfo = new CultureInfo("ar-AE");
-                        string data = "الافتتاح : " + ((DateTime)site_data[0].opening_date).ToString("ddd d MMMM yyyy", cultureinfo);
-
-                        LabelSiteOpeningDate.Text = data;
+                        LabelSiteOpeningDate.Text = "الافتتاح : " + ((DateTime)site_data[0].opening_date).ToString("ddd d MMMM yyyy", cultureinfo);
                         LabelSiteOpeningDate.IsVisible = true;
                     }
                     ImageSiteDetails.Source = ImageSource.FromUri(new Uri("https://www.sites-portal.example/gallery/sites/" + site_data[0].site_id + ".png"));

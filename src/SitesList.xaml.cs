@@ -17,7 +17,7 @@ namespace Lanvidex
         {
             public int site_id { get; set; }
             public string site_name { get; set; }
-            public string site_image { get { return string.Format("https://www.sites-directory.example/gallery/sites/{0}.png", site_id.ToString()); } }
+            public string site_image { get { return string.Format("https://www.sites-directory.example/gallery/sites/{0}.png", site_id); } }
         }
         public SitesList (string category)
 		{
