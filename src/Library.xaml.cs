@@ -64,7 +64,7 @@ namespace Lanvidex
             if (searchBar == null || searchBar.Text == null)
                 return true;
             var item = obj as LibraryData;
-            if (item.library_name.ToLower().Contains(searchBar.Text.ToLower()) || item.library_name.ToLower().Contains(searchBar.Text.ToLower()))
+            if (item.library_name.ToLower().Contains(searchBar.Text.ToLower()))
             {
                 return true;
             }

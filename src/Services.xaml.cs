@@ -47,7 +47,7 @@ namespace Lanvidex
             if (this.searchBar == null || this.searchBar.Text == null)
                 return true;
             var service = obj as ServicesData;
-            if (service.service_name.ToLower().Contains(this.searchBar.Text.ToLower()) || (service.service_name.ToLower().Contains(this.searchBar.Text.ToLower())))
+            if (service.service_name.ToLower().Contains(this.searchBar.Text.ToLower()))
                 return true;
             else
                 return false;
